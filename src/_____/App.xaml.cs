@@ -1,0 +1,15 @@
+using System.Windows;
+
+namespace WpfApp5
+{
+	public partial class App : Application
+	{
+		private void Application_Startup(object sender, StartupEventArgs e)
+		{
+			string[] args = e.Args;
+			foreach (string argument in args)
+			{
+			}
+		}
+	}
+}
