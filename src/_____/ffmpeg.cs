@@ -77,15 +77,17 @@ namespace WpfApp5
 				_Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), "エラー取得するだけで、字幕動画作成はできません。", 2);
 			}
 			string bit_video = "";
+			bool? fps_down = null;
 
 			_Form1.Dispatcher.Invoke(new System.Action(() =>
 			{
-				if (_Form1.check_fps_down.IsChecked == false)
-				{
-					_Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), path + "のビデオのビットレートを取得します。", 2);
-					bit_video = ffprog_video(path);
-				}
+				fps_down = _Form1.check_fps_down.IsChecked;
 			}));
+			if (fps_down == false)
+			{
+				_Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), path + "のビデオのビットレートを取得します。", 2);
+				bit_video = ffprog_video(path);
+			}
 
 
 			string ext = System.IO.Path.GetExtension(path);
@@ -190,14 +192,13 @@ namespace WpfApp5
 				_Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), "ffmpeg.exe " + p.StartInfo.Arguments, 2);
 
 				p.Start();
-				_Form1.Dispatcher.Invoke(new System.Action(() =>
+				if (p.StartInfo.RedirectStandardError)
 				{
-					if (_Form1.check_error.IsChecked == true)
-					{
-						String strOut = p.StandardError.ReadToEnd();
-						_Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), strOut, 2);
-					}
-				}));
+					String strOut = p.StandardError.ReadToEnd();
+					_Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), strOut, 2);
+				}
+				p.WaitForExit();
+				p.Close();
 			}
 			catch (Exception ex)
 			{
