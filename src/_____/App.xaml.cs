@@ -6,8 +6,7 @@ namespace WpfApp5
 	{
 		private void Application_Startup(object sender, StartupEventArgs e)
 		{
-			string[] args = e.Args;
-			foreach (string argument in args)
+			foreach (string argument in e.Args)
 			{
 			}
 		}

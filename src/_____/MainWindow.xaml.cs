@@ -22,7 +22,7 @@ namespace WpfApp5
 		public MainWindow()
 		{
 			InitializeComponent();
-			base.Loaded += Form1_Load;
+			Loaded += Form1_Load;
 			Closed += formClosing;
 		}
 
@@ -206,7 +206,6 @@ namespace WpfApp5
 				{
 					NameValueCollection appSetting = ConfigurationManager.AppSettings;
 					string[] strbuff = null;
-					bool_to_text buff3 = new bool_to_text();
 
 					strbuff = appSetting.GetValues("エンコーダー");
 					int encord = int.Parse(strbuff[0].ToString());
@@ -317,7 +316,6 @@ namespace WpfApp5
 			{
 				NameValueCollection appSetting = ConfigurationManager.AppSettings;
 				string[] strbuff = null;
-				bool_to_text buff3 = new bool_to_text();
 
 				strbuff = appSetting.GetValues("エンコーダー");
 				int encord = int.Parse(strbuff[0].ToString());
