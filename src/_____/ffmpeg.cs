@@ -180,13 +180,10 @@ namespace WpfApp5
 
 				p.StartInfo.Arguments = " -i  \"" + path + "\" -vf minterpolate=fps=" + fps + ":mi_mode=" + mi_mode + ":mc_mode=" + mc_mode + ":me_mode=" + me_mode + ":" + vsbmc + " -c:v " + codec + q_value + " \"" + output_filename + "\"";
 
-				_Form1.Dispatcher.Invoke(new System.Action(() =>
+				if (fps_down == true)
 				{
-					if (_Form1.check_fps_down.IsChecked == true)
-					{
-						p.StartInfo.Arguments = " -i  \"" + path + "\" -filter:v fps=15 -c:a copy  \"" + output_filename + "\"";
-					}
-				}));
+					p.StartInfo.Arguments = " -i  \"" + path + "\" -filter:v fps=15 -c:a copy  \"" + output_filename + "\"";
+				}
 				Console.WriteLine(p.StartInfo.Arguments);
 
 				_Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), "ffmpeg.exe " + p.StartInfo.Arguments, 2);
